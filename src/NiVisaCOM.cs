@@ -1,0 +1,263 @@
+using System;
+using NationalInstruments.VisaNS;
+using System.Threading;
+using PowerSeries.Common.Logging;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace AteTest
+{
+    /// <summary>
+    /// NI-VISA message-based transport: retries on VisaException and serialises queries with a
+    /// semaphore.
+    /// </summary>
+    public class NiVisaCOM : IVisaCommunication
+    {
+        private NationalInstruments.VisaNS.MessageBasedSession mbSession;
+        private CommunicatonProtocol _communicationProtocol;
+        private bool _isConnected;
+        public VisaType VisaType
+        {
+            get { return VisaType.NIVISA; }
+            set { }
+        }
+
+        public Guid DeviceViewId { get; set; }
+
+        private string ReplaceCommonEscapeSequences(string s)
+        {
+            return s.Replace("\\n", "\n").Replace("\\r", "\r");
+        }
+
+        /// <summary>
+        /// Asks for *IDN? up to maxTrial times, recursing on each VisaException; after the last
+        /// failure an empty string is returned.
+        /// </summary>
+        public string GetDeviceInfoOfConnectedDevice(ConnectionParam connectionParam, int trail = 1, int maxTrial = 3)
+        {
+            string devInfo = string.Empty;
+
+            if (trail <= maxTrial)
+            {
+                string strIdenCmd = ReplaceCommonEscapeSequences("*IDN?\n");
+                if (connectionParam.IsAddrOneApplicable)
+                {
+                    // Address-prefixed devices on serial lines end replies with carriage return,
+                    // so it becomes the termination character.
+                    if (mbSession is SerialSession)
+                        (mbSession as SerialSession).SetAttributeByte(AttributeType.TermChar, 0x0D);
+
+                    strIdenCmd = ReplaceCommonEscapeSequences(string.Format("*ADR {0};*IDN?\n", connectionParam.AddressNo));
+                }
+
+                try
+                {
+
+                    devInfo = mbSession.Query(strIdenCmd);
+                    // A blank or "ok" reply is treated as an acknowledgement of *ADR, so the query
+                    // is sent once more.
+                    if (string.IsNullOrEmpty(devInfo) || devInfo.ToLower().Contains("ok"))
+                    {
+                        devInfo = mbSession.Query(strIdenCmd); //send second time
+                    }
+                    // Marks trials as used up.
+                    trail = maxTrial + 1;
+                    devInfo = UtilityProvider.TrimResponse(devInfo);
+                    Logger.Log(Logger.LogSeverity.Information, string.Format("*IDN Response :{0}", devInfo));
+                   
+                    return devInfo;
+                }
+                catch(VisaException)
+                {
+                    trail++;
+                    devInfo = GetDeviceInfoOfConnectedDevice(connectionParam, trail, maxTrial);
+                }
+                
+            }
+            return devInfo;
+
+        }
+
+        /// <summary>
+        /// Clears, terminates and disposes the session; any failure is reported as false and leaves
+        /// IsConnected unchanged.
+        /// </summary>
+        public bool DisConnect()
+        {
+            try
+            {
+                mbSession.Clear();
+                mbSession.Terminate();
+                mbSession.Dispose();
+                _isConnected = false;
+
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Appends a newline if absent and waits delayinMilisecond after each write; up to two
+        /// attempts on VisaException, and other exceptions are swallowed.
+        /// </summary>
+        public void WriteString(string command, bool isErrorcheck = false, int delayinMilisecond = 150, int trial = 1)
+        {
+            string orginalCommand = command;
+            command = command.EndsWith("\n") ? command : command + "\n";
+
+            int maxTrial = 2;
+            try
+            {                
+                if (trial <= maxTrial)
+                {
+                    mbSession.Write(command);
+                    Logger.Log(Logger.LogSeverity.Information, orginalCommand);
+                    UtilityProvider.DelayInMiliSecond(delayinMilisecond);
+                }
+            }
+            catch (VisaException)
+            {
+                trial++;
+                WriteString(command, isErrorcheck, delayinMilisecond, trial);
+
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        public string ReadString()
+        {
+            return mbSession.ReadString();
+        }
+        /// <summary>
+        /// One query at a time so a reply cannot be read by another caller's query.
+        /// </summary>
+        private readonly SemaphoreSlim _readSemaphore = new SemaphoreSlim(1, 1);
+
+        /// <summary>
+        /// Retries up to three times; the retry runs after the semaphore is released because the
+        /// recursive call waits on it again.
+        /// </summary>
+        public string QueryString(string command, bool isErrorcheck = false, int delayinMilisecond = 100, int trial = 1)
+        {
+            _readSemaphore.Wait();
+            string orginalCommand = command;
+            command = command.EndsWith("\n") ? command : command + "\n";
+            string readValue = string.Empty;
+            bool retry = false;
+            try
+            {
+                int maxTrial = 3;
+                if (CommunicationProtocol == CommunicatonProtocol.TCPIP)
+                {
+                    if (trial <= maxTrial)
+                    {
+                        mbSession.Write(command);
+                        readValue = mbSession.ReadString();
+                        // TCP/IP replies may arrive in pieces; up to ten more reads are joined
+                        // until the text ends with a newline.
+                        for (int i = 0; i < 10; i++)
+                        {
+                            if (readValue.EndsWith("\n"))
+                                break;
+                            else
+                                readValue = readValue + mbSession.ReadString();
+                        }
+                        // Clears leftover buffered data so it does not prefix the next reply.
+                        mbSession.Clear();
+                    }
+                }
+                else
+                {
+                    if (trial <= maxTrial)
+                    {
+                        readValue = mbSession.Query(command);
+                        readValue = readValue.Replace("\n", string.Empty);
+                        readValue = readValue.Replace("\r", string.Empty);
+
+                        if (isErrorcheck)
+                        {
+                            // Reads the error queue only to drain it; its reply is discarded.
+                            mbSession.Query("SYST:ERR?\n");
+                        }
+                    }
+                    
+
+                }
+
+                readValue = UtilityProvider.TrimResponse(readValue);
+
+                Logger.Log(Logger.LogSeverity.Information, string.Format("{0} = {1}", orginalCommand, readValue));
+            }
+            catch (VisaException)
+            {
+               retry = true;
+            }
+            catch (Exception)
+            {
+                // Non-VISA errors propagate, with the semaphore still released by finally.
+                throw;
+            }
+            finally
+            {
+                _readSemaphore.Release();
+            }
+            if (retry)
+            {
+                trial++;
+                readValue = QueryString(command, isErrorcheck, delayinMilisecond, trial);
+            }
+            return readValue;
+        }
+
+        public bool IsConnected { get { return _isConnected; } }
+
+        public CommunicatonProtocol CommunicationProtocol { get { return _communicationProtocol; } }
+
+        public string DeviceInfo { get; private set; }
+
+
+        public bool EnableLocalRemote(bool IsRemote)
+        {
+
+            try
+            {
+                // GPIB switches remote state via the REN line; other interfaces use SCPI commands.
+                if (mbSession is GpibSession)
+                {
+                    if (IsRemote)
+                        (mbSession as GpibSession).ControlRen(RenMode.AssertAndAddress);
+
+                    else
+                        (mbSession as GpibSession).ControlRen(RenMode.Deassert);
+                }
+                else
+                {
+                    if (IsRemote)
+                        WriteString("SYST:REM");
+                    else
+                        WriteString("SYST:LOC");
+                }
+
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+
+
+        }
+
+        public List<string> GetSerialResources()
+        {
+            // Lists every VISA resource and keeps only serial ones, whose names start with "ASRL".
+            ResourceManager rm = ResourceManager.GetLocalManager();
+            return rm.FindResources("?*").Where(x => x.ToUpper().StartsWith("ASRL")).ToList();
+        }
+    }
+}
