@@ -1,0 +1,6 @@
+namespace AteTest.Classes
+{
+    public class CalCofficients
+    {
+    }
+}

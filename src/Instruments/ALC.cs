@@ -1,0 +1,7 @@
+namespace AteTest.Instruments
+{
+    public class ALC
+    {
+        public IVisaCommunication viscom { get; set; }
+    }
+}

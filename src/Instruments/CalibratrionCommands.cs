@@ -1,0 +1,6 @@
+namespace AteTest.Instruments
+{
+    public class CalibratrionCommands
+    {
+    }
+}

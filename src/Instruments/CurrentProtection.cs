@@ -1,0 +1,7 @@
+namespace AteTest.Instruments
+{
+    public class CurrentProtection
+    {
+        public IVisaCommunication viscom { get; set; }
+    }
+}

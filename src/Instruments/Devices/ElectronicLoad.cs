@@ -1,0 +1,8 @@
+using AteTest.Instruments;
+
+namespace Instruments.Devices
+{
+    public class ElectronicLoad : Device
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace AteTest.Instruments
+{
+    public class Frequency
+    {
+        public IVisaCommunication viscom { get; set; }
+    }
+}

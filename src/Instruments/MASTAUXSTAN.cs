@@ -1,0 +1,9 @@
+namespace AteTest.Instruments
+{
+    public enum MASTAUXSTAN
+    {
+        MAST,
+        AUX,
+        STAN
+    }
+}
