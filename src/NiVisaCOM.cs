@@ -79,6 +79,54 @@ namespace AteTest
         }
 
         /// <summary>
+        /// Opens the VISA resource that the parameter names and reads the instrument's identity;
+        /// any failure is reported as false and leaves IsConnected unchanged.
+        /// </summary>
+        public bool Connect(ConnectionParam connectionParam)
+        {
+            try
+            {
+                string resourceName = string.Empty;
+                if (connectionParam is SerialParams)
+                {
+                    resourceName = string.Format("ASRL{0}::INSTR", (connectionParam as SerialParams).COMportNo);
+                    _communicationProtocol = CommunicatonProtocol.SERIAL;
+                }
+                else if (connectionParam is GPIBParam)
+                {
+                    GPIBParam gpibParam = connectionParam as GPIBParam;
+                    string secondaryAddress = gpibParam.SecondaryAddress != 0 ? "::" + gpibParam.SecondaryAddress : string.Empty;
+                    resourceName = string.Format("GPIB{0}::{1}{2}::INSTR", gpibParam.BoardId, gpibParam.PrimaryAddress, secondaryAddress);
+                    _communicationProtocol = CommunicatonProtocol.GPIB;
+                }
+                else if (connectionParam is TCPIPParam)
+                {
+                    TCPIPParam tcpipParam = connectionParam as TCPIPParam;
+                    resourceName = string.Format("TCPIP::{0}::{1}::SOCKET", tcpipParam.IpAddress, tcpipParam.TcpPortNo);
+                    _communicationProtocol = CommunicatonProtocol.TCPIP;
+                }
+                else if (connectionParam is USBParam)
+                {
+                    USBParam usbParam = connectionParam as USBParam;
+                    resourceName = string.Format("USB{0}::{1}::{2}::{3}::INSTR", usbParam.BoardNo, usbParam.ManufacturerID, usbParam.ModelCode, usbParam.SerialNo);
+                    _communicationProtocol = CommunicatonProtocol.USB;
+                }
+
+                mbSession = ResourceManager.GetLocalManager().Open(resourceName);
+                if (mbSession is SerialSession)
+                    (mbSession as SerialSession).BaudRate = (connectionParam as SerialParams).BaudRate;
+
+                DeviceInfo = GetDeviceInfoOfConnectedDevice(connectionParam);
+                _isConnected = true;
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
         /// Clears, terminates and disposes the session; any failure is reported as false and leaves
         /// IsConnected unchanged.
         /// </summary>
