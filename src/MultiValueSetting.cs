@@ -7,12 +7,10 @@ namespace AteTest
     /// </summary>
     public class MultiValueSetting : SingleValueSetting
     {
-        /// <summary>
-        /// The _viscom argument is not stored; viscom must still be set separately.
-        /// </summary>
         public MultiValueSetting(string readCommand, string writeCommand, IVisaCommunication _viscom) : base(readCommand, writeCommand)
         {
             PossibleValues = new List<string>();
+            viscom = _viscom;
         }
 
         public List<string> PossibleValues { get; set; }
