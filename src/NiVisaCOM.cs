@@ -56,7 +56,7 @@ namespace AteTest
                     devInfo = mbSession.Query(strIdenCmd);
                     // A blank or "ok" reply is treated as an acknowledgement of *ADR, so the query
                     // is sent once more.
-                    if (string.IsNullOrEmpty(devInfo) || devInfo.ToLower().Contains("ok"))
+                    if (string.IsNullOrWhiteSpace(devInfo) || devInfo.ToLower().Contains("ok"))
                     {
                         devInfo = mbSession.Query(strIdenCmd); //send second time
                     }
