@@ -73,7 +73,7 @@ namespace Stubs
                     new Thread(() => this.Serve(client)) { IsBackground = true }.Start();
                 }
             }
-            catch (SocketException)
+            catch (Exception e) when (e is SocketException || e is InvalidOperationException)
             {
             }
         }
