@@ -128,15 +128,21 @@ namespace AteTest
 
         /// <summary>
         /// Clears, terminates and disposes the session; any failure is reported as false and leaves
-        /// IsConnected unchanged.
+        /// IsConnected unchanged, the session being disposed even then.
         /// </summary>
         public bool DisConnect()
         {
             try
             {
-                mbSession.Clear();
-                mbSession.Terminate();
-                mbSession.Dispose();
+                try
+                {
+                    mbSession.Clear();
+                    mbSession.Terminate();
+                }
+                finally
+                {
+                    mbSession.Dispose();
+                }
                 _isConnected = false;
 
                 return true;
@@ -149,7 +155,7 @@ namespace AteTest
 
         /// <summary>
         /// Appends a newline if absent and waits delayinMilisecond after each write; up to two
-        /// attempts on VisaException, and other exceptions are swallowed.
+        /// attempts on VisaException, and the last one and other exceptions are thrown.
         /// </summary>
         public void WriteString(string command, bool isErrorcheck = false, int delayinMilisecond = 150, int trial = 1)
         {
@@ -168,12 +174,15 @@ namespace AteTest
             }
             catch (VisaException)
             {
+                if (trial >= maxTrial)
+                    throw;
                 trial++;
                 WriteString(command, isErrorcheck, delayinMilisecond, trial);
 
             }
             catch (Exception)
             {
+                throw;
             }
         }
 

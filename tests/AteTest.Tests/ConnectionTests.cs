@@ -136,6 +136,15 @@ namespace AteTest.Tests
         }
 
         [Fact]
+        public void RemoteSwitchFailsOnAClosedSession()
+        {
+            NiVisaCOM visa = this.fixture.Connect(this.Line(CommunicatonProtocol.TCPIP));
+            visa.DisConnect();
+
+            Assert.False(visa.EnableLocalRemote(true));
+        }
+
+        [Fact]
         public void ListsOnlySerialResources()
         {
             Assert.Equal(new[] { "ASRL3::INSTR" }, new NiVisaCOM().GetSerialResources());
