@@ -64,20 +64,20 @@ namespace AteTest.Instruments
 
             if (output.ToLower().Contains("error"))
             {
-                while (output.ToLower().Contains("error"))
+                for (int trial = 0; trial < 3 && output.ToLower().Contains("error"); trial++)
                 {
                     this.viscom.QueryString("syst:error?");
                     output = this.viscom.QueryString(this.ReadCommand);
                 }
             }
-            // A reply that does not parse is ignored, and the previous CurrentValue is returned,
-            // starting from the enum default.
+            // Enum.Parse throws if the reply is not a FREQMODES member name.
             try
             {
                 this.CurrentValue = (FREQMODES)System.Enum.Parse(typeof(FREQMODES), output.Trim().Trim(new char[] { '\n' }));
             }
             catch (System.Exception)
             {
+                throw;
             }
 
             return this.CurrentValue;

@@ -1,4 +1,5 @@
 using AteTest.Classes;
+using System.Globalization;
 
 namespace AteTest.Instruments
 {
@@ -34,8 +35,8 @@ namespace AteTest.Instruments
             // error, and numbers that do not parse become 0.
             string[] arrLimits = this.viscom.QueryString(FreqCommand).Split(',');
             double maxFrequency, minFrequency;
-            double.TryParse(arrLimits[0].Trim(), out minFrequency);
-            double.TryParse(arrLimits[1].Trim(), out maxFrequency);
+            double.TryParse(arrLimits[0].Trim(), CultureInfo.InvariantCulture, out minFrequency);
+            double.TryParse(arrLimits[1].Trim(), CultureInfo.InvariantCulture, out maxFrequency);
             this.CurrentValue = new MinMax() { Min = minFrequency, Max = maxFrequency };
             return this.CurrentValue;
         }

@@ -73,8 +73,8 @@ namespace AteTest.Instruments
             if (output.ToLower().Contains("error"))
             {
                 // While the reply contains "error", one queue entry is taken out and the query is
-                // repeated. The loop has no retry limit.
-                while (output.ToLower().Contains("error"))
+                // repeated, at most three times.
+                for (int trial = 0; trial < 3 && output.ToLower().Contains("error"); trial++)
                 {
                     this.viscom.QueryString("syst:error?");
                     output = this.viscom.QueryString(this.ReadCommand);

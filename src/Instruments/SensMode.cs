@@ -67,7 +67,7 @@ namespace AteTest.Instruments
             output = UtilityProvider.TrimResponse(output);
             if (output.ToLower().Contains("error"))
             {
-                while (output.ToLower().Contains("error"))
+                for (int trial = 0; trial < 3 && output.ToLower().Contains("error"); trial++)
                 {
                     this.viscom.QueryString("syst:error?");
                     output = this.viscom.QueryString(this.ReadCommand);

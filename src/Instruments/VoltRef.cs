@@ -1,4 +1,5 @@
 using AteTest.Instruments.Enums;
+using System.Globalization;
 
 namespace AteTest.Instruments
 {
@@ -37,7 +38,7 @@ namespace AteTest.Instruments
 
             if (output.ToLower().Contains("error"))
             {
-                while (output.ToLower().Contains("error"))
+                for (int trial = 0; trial < 3 && output.ToLower().Contains("error"); trial++)
                 {
                     this.viscom.QueryString("syst:error?");
                     output = this.viscom.QueryString(this.ReadCommand);
@@ -63,7 +64,7 @@ namespace AteTest.Instruments
 
         public CurrentMax(AteTest.Instruments.Enums.PhaseEnum phase)
         {
-            this.ReadCommand = "curr?max";
+            this.ReadCommand = "curr? max";
             this.Phase = phase;
         }
 
@@ -80,7 +81,7 @@ namespace AteTest.Instruments
             this.viscom.WriteString(@"inst:nsel " + ((int)Phase).ToString(), true, 100);
             double currentmax;
             // If the reply does not parse, the value is 0.
-            double.TryParse(this.viscom.QueryString(this.ReadCommand), out currentmax);
+            double.TryParse(this.viscom.QueryString(this.ReadCommand), CultureInfo.InvariantCulture, out currentmax);
             this.CurrentValue = currentmax;
             return this.CurrentValue;
         }

@@ -2,6 +2,7 @@ using AteTest.Classes;
 using AteTest.Instruments.Enums;
 using PowerSeries.Common.Logging;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace AteTest.Instruments
@@ -99,7 +100,7 @@ namespace AteTest.Instruments
 
             if (deviceResponse.ToLower().Contains("error"))
             {
-                while (deviceResponse.ToLower().Contains("error"))
+                for (int trial = 0; trial < 3 && deviceResponse.ToLower().Contains("error"); trial++)
                 {
                     this.viscom.QueryString("syst:error?");
                     deviceResponse = this.viscom.QueryString(this.ReadCommand);
@@ -112,11 +113,11 @@ namespace AteTest.Instruments
             {
                 // The match uses exact double equality, so the reply must parse to the same value
                 // that was stored, for example 300 and 300.0. Otherwise the result is null.
-                this.CurrentValue = this.DCRanges.FirstOrDefault(x => x.Range == double.Parse(deviceResponse));
+                this.CurrentValue = this.DCRanges.FirstOrDefault(x => x.Range == double.Parse(deviceResponse, CultureInfo.InvariantCulture));
             }
             else
             {
-                this.CurrentValue = this.ACRanges.FirstOrDefault(x => x.Range == double.Parse(deviceResponse));
+                this.CurrentValue = this.ACRanges.FirstOrDefault(x => x.Range == double.Parse(deviceResponse, CultureInfo.InvariantCulture));
             }
 
             return this.CurrentValue;
@@ -136,9 +137,9 @@ namespace AteTest.Instruments
                     string minRange = this.viscom.QueryString(this.MinVoltRangeCommand);
                     string maxRange = this.viscom.QueryString(this.MaxVoltRangeCommand);
                     //Min
-                    this.DCRanges.Add(new VoltageRangeValue() { LOWHIGH = LOWHIGH.LOW, Range = double.Parse(minRange) });
+                    this.DCRanges.Add(new VoltageRangeValue() { LOWHIGH = LOWHIGH.LOW, Range = double.Parse(minRange, CultureInfo.InvariantCulture) });
                     //Max
-                    this.DCRanges.Add(new VoltageRangeValue() { LOWHIGH = LOWHIGH.HIGH, Range = double.Parse(maxRange) });
+                    this.DCRanges.Add(new VoltageRangeValue() { LOWHIGH = LOWHIGH.HIGH, Range = double.Parse(maxRange, CultureInfo.InvariantCulture) });
                     //Volt Min, Volt Max and Volt Max for Volt range XM; if XM is not available, last value is 0.0000
                     string[] xmLimits = this.viscom.QueryString(this.LimVoltCommand).Trim().Split(',');
                     // An XV entry is added only when lim:volt? returns three fields and the third
@@ -147,7 +148,7 @@ namespace AteTest.Instruments
                     if (xmLimits.Count() == 3)
                     {
                         double xmLimit;
-                        double.TryParse(xmLimits[2], out xmLimit);
+                        double.TryParse(xmLimits[2], CultureInfo.InvariantCulture, out xmLimit);
                         if (xmLimit > 0)
                         {
                             this.DCRanges.Add(new VoltageRangeValue() { LOWHIGH = LOWHIGH.XV, Range = xmLimit });
@@ -163,9 +164,9 @@ namespace AteTest.Instruments
                     string minRange = this.viscom.QueryString(this.MinVoltRangeCommand);
                     string maxRange = this.viscom.QueryString(this.MaxVoltRangeCommand);
                     //Min
-                    this.ACRanges.Add(new VoltageRangeValue() { LOWHIGH = LOWHIGH.LOW, Range = double.Parse(minRange) });
+                    this.ACRanges.Add(new VoltageRangeValue() { LOWHIGH = LOWHIGH.LOW, Range = double.Parse(minRange, CultureInfo.InvariantCulture) });
                     //Max
-                    this.ACRanges.Add(new VoltageRangeValue() { LOWHIGH = LOWHIGH.HIGH, Range = double.Parse(maxRange) });
+                    this.ACRanges.Add(new VoltageRangeValue() { LOWHIGH = LOWHIGH.HIGH, Range = double.Parse(maxRange, CultureInfo.InvariantCulture) });
                     //Volt Min, Volt Max and Volt Max for Volt range XM; if XM is not available, last value is 0.0000
                     string[] xmLimits = this.viscom.QueryString(this.LimVoltCommand).Trim().Split(',');
                     // An XV entry is added only when lim:volt? returns three fields and the third
@@ -174,7 +175,7 @@ namespace AteTest.Instruments
                     if (xmLimits.Count() == 3)
                     {
                         double xmLimit;
-                        double.TryParse(xmLimits[2], out xmLimit);
+                        double.TryParse(xmLimits[2], CultureInfo.InvariantCulture, out xmLimit);
                         if (xmLimit > 0)
                         {
                             this.ACRanges.Add(new VoltageRangeValue() { LOWHIGH = LOWHIGH.XV, Range = xmLimit });

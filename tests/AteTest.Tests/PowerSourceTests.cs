@@ -1,3 +1,6 @@
+using System;
+using System.Globalization;
+using System.Threading.Tasks;
 using AteTest.Classes;
 using AteTest.Instruments;
 using AteTest.Instruments.Enums;
@@ -140,6 +143,41 @@ namespace AteTest.Tests
             Assert.Null(voltageRange.Read());
             this.visa.WriteString("source:mode AC", false, 0);
             Assert.Equal(LOWHIGH.XV, voltageRange.Read().LOWHIGH);
+        }
+
+        [Fact]
+        public void ModeReadsFailOnRepeatedErrorsAndUnknownNames()
+        {
+            PowerSource source = this.powerSource;
+            this.visa.WriteString("source:mode Error;freq:mode Error;volt:sens Error;volt:ref Error;volt:rang Error", false, 0);
+            Action[] reads = { () => source.OutputMode.Read(), () => source.FreqMode.Read(), () => source.SensMode.Read(),
+                () => source.VoltRef.Read(), () => source.VoltageRange.Read() };
+            foreach (Action read in reads)
+                Assert.Throws<AggregateException>(() => Task.Run(read).Wait(5000));
+
+            this.visa.WriteString("freq:mode SWEEP", false, 0);
+            Assert.Throws<ArgumentException>(() => source.FreqMode.Write(FREQMODES.CW));
+        }
+
+        [Fact]
+        public void ReadsNumbersTheSameInACommaCulture()
+        {
+            PowerSource source = this.powerSource;
+            this.visa.WriteString("volt:rang 150.0;lim:volt 0,300,600.0;lim:freq 45.5,1000", false, 0);
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                source.VoltageRange.ReadnSetRanges(ACDC.AC);
+                Assert.Equal(LOWHIGH.LOW, source.VoltageRange.Read().LOWHIGH);
+                Assert.Equal(600, source.VoltageRange.ACRanges[2].Range);
+                Assert.Equal(45.5, source.FrequencyLimit.Read().Min);
+                Assert.Equal(16.5, source.OutputPhases.GetPhaseItem(PhaseEnum.A).CurrentMax.Read());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
