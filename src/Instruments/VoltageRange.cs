@@ -87,7 +87,7 @@ namespace AteTest.Instruments
         public void Write(VoltageRangeValue voltageRangeValue)
         {
             // The numeric Range value is sent, not the LOW/HIGH label.
-            this.viscom.WriteString(string.Format(this.WriteCommand, voltageRangeValue.Range), true, 100);
+            this.viscom.WriteString(string.Format(CultureInfo.InvariantCulture, this.WriteCommand, voltageRangeValue.Range), true, 100);
         }
 
         /// <summary>

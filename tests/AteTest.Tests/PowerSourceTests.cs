@@ -160,7 +160,7 @@ namespace AteTest.Tests
         }
 
         [Fact]
-        public void ReadsNumbersTheSameInACommaCulture()
+        public void NumbersKeepTheirPointInACommaCulture()
         {
             PowerSource source = this.powerSource;
             this.visa.WriteString("volt:rang 150.0;lim:volt 0,300,600.0;lim:freq 45.5,1000", false, 0);
@@ -173,6 +173,8 @@ namespace AteTest.Tests
                 Assert.Equal(600, source.VoltageRange.ACRanges[2].Range);
                 Assert.Equal(45.5, source.FrequencyLimit.Read().Min);
                 Assert.Equal(16.5, source.OutputPhases.GetPhaseItem(PhaseEnum.A).CurrentMax.Read());
+                source.VoltageRange.Write(new VoltageRangeValue() { Range = 157.5 });
+                Assert.Equal("157.5", this.visa.QueryString("volt:rang?"));
             }
             finally
             {
