@@ -128,7 +128,7 @@ namespace AteTest
                 int.TryParse(channels.Trim(), out channelNo);
                 if (channelNo > 32)
                 {
-                    parsedChannels = (channelNo).ToString();
+                    parsedChannels = channelNo.ToString();
 
                 }
                 else
@@ -161,11 +161,9 @@ namespace AteTest
         public static double TruncateDecimal(double value, int precision)
         {
 
-            double step = (double)Math.Pow(10, precision);
+            double step = Math.Pow(10, precision);
 
-            double tmp = Math.Truncate(step * value);
-
-            return tmp / step;
+            return Math.Truncate(step * value) / step;
 
         }
     }
