@@ -48,10 +48,10 @@ namespace AteTest.Instruments
         public void Reset(bool tobeReset = true)
         {
             Communication.WriteString(DCCommandCache.GetCommand(CommandNames.CLS),true,100,1);
-            UtilityProvider.DelayInMiliSecond(1000);
+            UtilityProvider.DelayInMiliSecond(UtilityProvider.DELAY_1SECOND);
             if (tobeReset) {
                 Communication.WriteString(DCCommandCache.GetCommand(CommandNames.RST), true, 100, 1);
-                UtilityProvider.DelayInMiliSecond(1000);
+                UtilityProvider.DelayInMiliSecond(UtilityProvider.DELAY_1SECOND);
             }
         }
         public void ClearFault()
@@ -126,7 +126,7 @@ namespace AteTest.Instruments
             do
             {
                 Communication.WriteString($"{DCCommandCache.GetCommand(CommandNames.Voltage)} {voltage}", true, 100, 1);
-                UtilityProvider.DelayInMiliSecond(500);
+                UtilityProvider.DelayInMiliSecond(UtilityProvider.EXTRA_SMALL_DELAY_MILISECONDS);
                 double setV;
                 double.TryParse(GetVoltage(), out setV);
                 // Exact double comparison: a reply like "5.0001" for "5" never matches and uses
@@ -152,7 +152,7 @@ namespace AteTest.Instruments
             do
             {
                 Communication.WriteString($"{DCCommandCache.GetCommand(CommandNames.Current)} {current}", true, 100, 1);
-                UtilityProvider.DelayInMiliSecond(500);
+                UtilityProvider.DelayInMiliSecond(UtilityProvider.EXTRA_SMALL_DELAY_MILISECONDS);
                 double setc;
                 double.TryParse(GetCurrent(), out setc);
                 matched = (setc == currentValue);

@@ -33,7 +33,7 @@ namespace AteTest.Instruments
                 if (unittype == MASTAUXSTAN.MAST)
                 {
                     this.viscom.WriteString(string.Format(this.WriteCommand, "MAST"), isErrorCheck, 200);
-                    UtilityProvider.DelayInMiliSecond(100);
+                    UtilityProvider.DelayInMiliSecond(UtilityProvider.DELAY_P1SECOND);
                 }
                 else if (unittype == MASTAUXSTAN.AUX)
                 {

@@ -372,7 +372,7 @@ namespace AteTest.Instruments
                 // After *RST the code waits two seconds before sending anything else, so the
                 // instrument can finish resetting.
                 Communication.WriteString("*RST", true, 100);
-                UtilityProvider.DelayInMiliSecond(2000);
+                UtilityProvider.DelayInMiliSecond(UtilityProvider.DELAY_2SECOND);
             }
         }
 
