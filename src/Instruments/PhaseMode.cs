@@ -67,13 +67,13 @@ namespace AteTest.Instruments
         {
             // Nothing is written when the phase count reads FIX, because the phase count is fixed
             // on that unit.
-            if (this.Read().ToString() != ONETHREE.FIX.ToString())
+            if (this.Read() != ONETHREE.FIX)
             {
-                if (mode.ToString() == ONETHREE.ONE.ToString())
+                if (mode == ONETHREE.ONE)
                 {
                     this.viscom.WriteString(string.Format(this.WriteCommand, "onep"), true, 300);
                 }
-                else if (mode.ToString() == ONETHREE.THREE.ToString())
+                else if (mode == ONETHREE.THREE)
                 {
                     this.viscom.WriteString(string.Format(this.WriteCommand, "thr"), true, 300);
                 }

@@ -32,7 +32,7 @@ namespace AteTest.Instruments
             this.FreqMode = new FreqMode();
             PonsClock = new PONSCLOCK();
             this.CalibratrionCommands = new CalibratrionCommands();
-            this.CalCofficients = new Classes.CalCofficients();
+            this.CalCofficients = new CalCofficients();
         }
 
         public OutputMode OutputMode { get; set; }
@@ -120,7 +120,7 @@ namespace AteTest.Instruments
         /// <value>
         /// The cal cofficients.
         /// </value>
-        public AteTest.Classes.CalCofficients CalCofficients { get; private set; }
+        public CalCofficients CalCofficients { get; private set; }
 
         /// <summary>
         /// Gets the cal pass command.

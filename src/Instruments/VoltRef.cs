@@ -62,7 +62,7 @@ namespace AteTest.Instruments
             get; set;
         }
 
-        public CurrentMax(AteTest.Instruments.Enums.PhaseEnum phase)
+        public CurrentMax(PhaseEnum phase)
         {
             this.ReadCommand = "curr? max";
             this.Phase = phase;
@@ -71,7 +71,7 @@ namespace AteTest.Instruments
         public string ReadCommand { get; set; }
 
         public double CurrentValue { get; set; }
-        public Enums.PhaseEnum Phase { get; private set; }
+        public PhaseEnum Phase { get; private set; }
 
         public double Read()
         {
