@@ -71,14 +71,7 @@ namespace AteTest.Instruments
                 }
             }
             // Enum.Parse throws if the reply is not a FREQMODES member name.
-            try
-            {
-                this.CurrentValue = (FREQMODES)System.Enum.Parse(typeof(FREQMODES), output.Trim().Trim(new char[] { '\n' }));
-            }
-            catch (System.Exception)
-            {
-                throw;
-            }
+            this.CurrentValue = (FREQMODES)System.Enum.Parse(typeof(FREQMODES), output.Trim().Trim(new char[] { '\n' }));
 
             return this.CurrentValue;
         }
