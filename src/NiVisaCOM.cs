@@ -33,11 +33,11 @@ namespace AteTest
         /// Asks for *IDN? up to maxTrial times, recursing on each VisaException; after the last
         /// failure an empty string is returned.
         /// </summary>
-        public string GetDeviceInfoOfConnectedDevice(ConnectionParam connectionParam, int trail = 1, int maxTrial = 3)
+        public string GetDeviceInfoOfConnectedDevice(ConnectionParam connectionParam, int trial = 1, int maxTrial = 3)
         {
             string devInfo = string.Empty;
 
-            if (trail <= maxTrial)
+            if (trial <= maxTrial)
             {
                 string strIdenCmd = ReplaceCommonEscapeSequences("*IDN?\n");
                 if (connectionParam.IsAddrOneApplicable)
@@ -61,7 +61,7 @@ namespace AteTest
                         devInfo = mbSession.Query(strIdenCmd); //send second time
                     }
                     // Marks trials as used up.
-                    trail = maxTrial + 1;
+                    trial = maxTrial + 1;
                     devInfo = UtilityProvider.TrimResponse(devInfo);
                     Logger.Log(Logger.LogSeverity.Information, string.Format("*IDN Response :{0}", devInfo));
                    
@@ -69,8 +69,8 @@ namespace AteTest
                 }
                 catch(VisaException)
                 {
-                    trail++;
-                    devInfo = GetDeviceInfoOfConnectedDevice(connectionParam, trail, maxTrial);
+                    trial++;
+                    devInfo = GetDeviceInfoOfConnectedDevice(connectionParam, trial, maxTrial);
                 }
                 
             }
@@ -179,10 +179,6 @@ namespace AteTest
                 trial++;
                 WriteString(command, isErrorcheck, delayinMilisecond, trial);
 
-            }
-            catch (Exception)
-            {
-                throw;
             }
         }
 
